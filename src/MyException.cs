@@ -1,0 +1,10 @@
+using System;
+
+namespace AutoUpDate {
+  public class MyException : Exception {
+    public string Message = null;
+    public MyException(string msg) {
+      Message = msg;
+    }
+  }
+}
