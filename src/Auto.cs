@@ -22,7 +22,8 @@ namespace AutoUpDate {
       // 初始化进程
       InitializeComponent();
       UiC("正在升级过程中....", false);
-      backgroundWorker_UpDate.RunWorkerAsync();
+      // 窗口句柄建立后再启动升级线程, 线程通过 Invoke 更新界面
+      Load += delegate { backgroundWorker_UpDate.RunWorkerAsync(); };
     }
 
     // 线程启动
@@ -83,6 +84,7 @@ namespace AutoUpDate {
 
     // 显示状态信息
     private void UiC(string str, bool isred) {
+      if (InvokeRequired) { Invoke(new Action<string, bool>(UiC), str, isred); return; }
       this.label_morelog.Text = str;
       if (isred == false) {
         this.label_morelog.ForeColor = System.Drawing.Color.RoyalBlue;
@@ -100,8 +102,10 @@ namespace AutoUpDate {
         UpprogressBar(true);
         return;
       }
-      this.progressBar_down.Maximum = files.Length;
-      this.progressBar_down.Value = 0;
+      Invoke(new MethodInvoker(delegate {
+        this.progressBar_down.Maximum = files.Length;
+        this.progressBar_down.Value = 0;
+      }));
       int t = 0;
       for (int i = 0; i < files.Length; i++) {
         string onefile = files[i];
@@ -161,6 +165,7 @@ namespace AutoUpDate {
 
     //需要结束进度条
     private void UpprogressBar(bool ismax) {
+      if (InvokeRequired) { Invoke(new Action<bool>(UpprogressBar), ismax); return; }
       int max = this.progressBar_down.Maximum;
       int val = this.progressBar_down.Value + 1;
       if (val >= max) {
