@@ -30,7 +30,7 @@ namespace AutoUpDate {
       Version oldVersion = Assembly.GetEntryAssembly().GetName().Version;
       Config c = new Config();
       Version newversion = c.GetVersion();
-      return false;
+      return newversion > oldVersion;
 
 
     }
