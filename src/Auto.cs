@@ -48,6 +48,7 @@ namespace AutoUpDate {
           WriteError(e3.Message);
           throw new MyException("链接服务器,失败");
         }
+        if (!update.status) throw new MyException("链接服务器,失败");
         UiC("获取到升级信息,准备下载..", false);
         UpdateFile(files);
 
@@ -143,7 +144,6 @@ namespace AutoUpDate {
       catch (Exception e2) {
         UiC("下载" + filename + "失败" + e2.Message, true);
         error = error + "下载" + url + " 到 " + downUrl + "--2失败\r\n" + e2.Message;
-        UpprogressBar();
       }
 
       UpprogressBar();

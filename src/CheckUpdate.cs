@@ -54,12 +54,13 @@ namespace AutoUpDate {
         Process.Start("AutoUpDate.exe");
         Application.Exit();
       }
-      this.backgroundThread.Abort();
+      if (this.backgroundThread != null) this.backgroundThread.Abort();
     }
 
     // 自动升级 开启进程线程任务
 
     private void UpdateThread() {
+      if (!NeedUpdate()) return;
       Process.Start("AutoUpDate.exe");
       Application.Exit();
     }

@@ -46,6 +46,7 @@ namespace AutoUpDate {
     private bool SaveBinaryFile(WebResponse response, string FileName) {
       bool Value = true;
       byte[] buffer = new byte[1024];
+      Stream outStream = null;
       try {
         if (File.Exists(FileName)) {
           File.Delete(FileName);
@@ -54,7 +55,7 @@ namespace AutoUpDate {
         if (!Directory.Exists(path)) {
           Directory.CreateDirectory(path);
         }
-        Stream outStream = File.Open(FileName, FileMode.Create);
+        outStream = File.Open(FileName, FileMode.Create);
         Stream inStream = response.GetResponseStream();
 
         int l;
@@ -72,6 +73,10 @@ namespace AutoUpDate {
       catch (Exception e) {
         WriteError(e.Message);
         Value = false;
+      }
+      finally {
+        if (outStream != null) outStream.Close();
+        response.Close();
       }
       return Value;
     }

@@ -23,6 +23,19 @@ namespace AutoUpDate.Tests {
       }
     }
 
+    // 升级列表不比本地配置新时, 宿主程序照常运行, 不启动升级程序
+    [Fact]
+    public void HostKeepsRunningWhenListIsNotNewer() {
+      using (Site site = new Site()) {
+        site.Files["/a.txt"] = "A";
+        site.List("2009-01-01", "1.2.3.4", site.Url + "a.txt$a.txt");
+        string dir = site.Install("HostApp.exe", "AutoUpDate.exe");
+
+        Assert.False(Site.Ends(dir, "HostApp.exe", 10000));
+        Assert.False(File.Exists(Path.Combine(dir, "a.txt")));
+      }
+    }
+
     // 本地配置的日期是 2009-01-01: 升级列表更新时为 true, 不更新或读不到列表时为 false
     [Theory]
     [InlineData("2026-12-01", true)]

@@ -66,14 +66,18 @@ namespace AutoUpDate.Tests {
 
     // 以独立进程运行 dir 中的程序, 等它结束
     public static void Run(string dir, string exe) {
+      if (!Ends(dir, exe, 60000)) throw new TimeoutException(exe + " did not end");
+    }
+
+    // 以独立进程运行 dir 中的程序, 等它 ms 毫秒: 到时仍在运行 (窗口还开着) 就结束它并返回 false
+    public static bool Ends(string dir, string exe, int ms) {
       ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(dir, exe) + "\"");
       info.WorkingDirectory = dir;
       info.UseShellExecute = false;
       using (Process p = Process.Start(info)) {
-        if (!p.WaitForExit(60000)) {
-          p.Kill();
-          throw new TimeoutException(exe + " did not end");
-        }
+        if (p.WaitForExit(ms)) return true;
+        p.Kill();
+        return false;
       }
     }
   }

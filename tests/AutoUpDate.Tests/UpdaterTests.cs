@@ -33,6 +33,17 @@ namespace AutoUpDate.Tests {
       }
     }
 
+    // 读不到升级列表时窗口留着显示错误, 本地配置不变
+    [Fact]
+    public void UnreadableListKeepsSettings() {
+      using (Site site = new Site()) {
+        string dir = site.Install("AutoUpDate.exe");
+
+        Assert.False(Site.Ends(dir, "AutoUpDate.exe", 10000));
+        Assert.Contains("<date>2009-01-01</date><version>1.0.0.0</version>", File.ReadAllText(Path.Combine(dir, "system", "autoupdate.xml")));
+      }
+    }
+
     // 下载失败 (404) 和指向程序目录之外的文件名都记入 autoupdate.error, 正常的文件照样下载
     [Fact]
     public void FailedAndOutsideDownloadsAreNamedInErrorFile() {
