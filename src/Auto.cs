@@ -11,7 +11,7 @@ namespace AutoUpDate {
     // 选项
     public string cmd = null;
 
-    public bool hanError = false;
+    public bool hasError = false;
     public string error = null;
 
     #region 选项设置
@@ -56,12 +56,12 @@ namespace AutoUpDate {
       catch (MyException e2) {
         UiC(e2.Message, true);
         UpprogressBar(true);
-        hanError = true;
+        hasError = true;
 
       }
       catch (Exception e1) {
         WriteError(e1.Message);
-        hanError = true;
+        hasError = true;
       }
 
     }
@@ -69,7 +69,7 @@ namespace AutoUpDate {
     //线程完成
     private void backgroundWorker_UpDate_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
       try {
-        if (!hanError && cmd != null) {
+        if (!hasError && cmd != null) {
           Application.Exit();
           config.UpdateLocalInformationLibrary();
           if (cmd != "") Process.Start(cmd);
