@@ -111,7 +111,6 @@ namespace AutoUpDate {
       for (int i = 0; i < files.Length; i++) {
         string onefile = files[i];
         if (onefile != null && onefile.Split('$').Length == 2) {
-          DownFile dfile = new DownFile();
           string[] ds = onefile.Split('$');
           UpdateFile(ds[0], ds[1]);
           t++;
