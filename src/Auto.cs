@@ -127,22 +127,22 @@ namespace AutoUpDate {
 
     // 升级一个文件
     private void UpdateFile(string url, string filename) {
-      string downUrl = AppDomain.CurrentDomain.BaseDirectory + filename;
+      string downPath = AppDomain.CurrentDomain.BaseDirectory + filename;
       try {
         DownFile df = new DownFile();
         UiC("正在下载" + filename, false);
-        bool isDown = IsInsideBaseDirectory(downUrl) && df.DownFileFromUrl(url, downUrl);
+        bool isDown = IsInsideBaseDirectory(downPath) && df.DownFileFromUrl(url, downPath);
         if (isDown) {
           UiC("下载" + filename + "完成", false);
         }
         if (!isDown) {
           UiC("下载" + filename + "失败", true);
-          error = error + "下载" + url + " 到 " + downUrl + "--1失败\r\n";
+          error = error + "下载" + url + " 到 " + downPath + "--1失败\r\n";
         }
       }
       catch (Exception e2) {
         UiC("下载" + filename + "失败" + e2.Message, true);
-        error = error + "下载" + url + " 到 " + downUrl + "--2失败\r\n" + e2.Message;
+        error = error + "下载" + url + " 到 " + downPath + "--2失败\r\n" + e2.Message;
       }
 
       UpprogressBar();
